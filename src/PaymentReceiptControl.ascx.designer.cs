@@ -1,0 +1,7 @@
+namespace SolsaRa
+{
+    public partial class PaymentReceiptControl
+    {
+        protected global::System.Web.UI.WebControls.DetailsView dvReceipt;
+    }
+}
