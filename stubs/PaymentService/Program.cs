@@ -15,13 +15,14 @@ namespace PaymentService
     public class PaymentService : IPaymentService
     {
         public static string StoreFile;
+        private static readonly object fileLock = new object();
 
         public bool AddPayment2(PaymentLogDTO2 paymentLog)
         {
             StringBuilder record = new StringBuilder("---- AddPayment2 " + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + Environment.NewLine);
             foreach (var property in typeof(PaymentLogDTO2).GetProperties().OrderBy(p => p.Name))
                 record.Append(property.Name).Append(": ").Append(property.GetValue(paymentLog)).Append(Environment.NewLine);
-            lock (typeof(PaymentService))
+            lock (fileLock)
             {
                 File.AppendAllText(StoreFile, record.ToString());
             }
