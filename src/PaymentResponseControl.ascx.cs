@@ -71,8 +71,6 @@ namespace SolsaRa
             {
                 Logger.WriteLog("\nMethod : BindResponse");
 
-                HttpContext context = HttpContext.Current;
-
                 // "respValues" holds the gateway reply as a NameValueCollection. If it is null,
                 // the gateway never replied, so the else branch reports a pre-payment or system
                 // error instead.
