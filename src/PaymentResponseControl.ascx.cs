@@ -131,10 +131,10 @@ namespace SolsaRa
                         LogPaymentFailureDetails(objResponse);
 
                         // Attempt to persist failed transaction details for reconciliation
-                        bool failedInsert = InserTransactionDetails(objResponse);
+                        bool failedPaymentSaved = InserTransactionDetails(objResponse);
                         // A failed insert here is only logged. The customer still sees the
                         // gateway's rejection reason.
-                        if (!failedInsert)
+                        if (!failedPaymentSaved)
                             Logger.WriteLog("\nMethod : BindResponse -->  Payment insert to DB failed for unsuccessful payment");
 
                         // This is set after the insert on purpose. The insert may have stored
